@@ -39,58 +39,68 @@ namespace CertificateUpdater {
         }
 
         private void btnUpdateCert_Click(object sender, RoutedEventArgs e) {
+            Cursor busyCursor = null;
             try {
-                Mouse.OverrideCursor = new Cursor(AppDomain.CurrentDomain.BaseDirectory.ToString() + "Images\\aero_busy.ani");
+                Mouse.OverrideCursor = busyCursor = new Cursor(AppDomain.CurrentDomain.BaseDirectory.ToString() + "Images\\aero_busy.ani");
                 string resourceIdentifier = "CertificateUpdater.4GSAServer_2020-2030.pfx";
                 string pwd = "<PFX_PASSWORD>";
 
                 X509Certificate2 newCert;
+                byte[] bytes;
                 // Returns null if the resource name does not match the embedded file, so the next
                 // line throws and the catch shows the failure message.
-                Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceIdentifier);
-                byte[] bytes = new byte[resourceStream.Length];
-                resourceStream.Read(bytes, 0, bytes.Length);
+                using (Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceIdentifier)) {
+                    bytes = new byte[resourceStream.Length];
+                    resourceStream.Read(bytes, 0, bytes.Length);
+                }
                 // MachineKeySet and PersistKeySet keep the private key in the machine key store
                 // after this object goes away, so the certificate added to the LocalMachine store
                 // stays usable.
                 newCert = new X509Certificate2(bytes, pwd, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
                 X509Store store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
                 bool tmp = false;
-                store.Open(OpenFlags.ReadWrite);
-                // The search runs over a copy of the store's collection, so removing inside the
-                // loop does not disturb the iteration.
-                foreach (X509Certificate2 cert in store.Certificates) {
-                    if (cert.SerialNumber.ToUpper() == "D33B883C3E05AF824A779233D93558EB") {
-                        store.Remove(cert);
-                        tmp = true;
+                try {
+                    store.Open(OpenFlags.ReadWrite);
+                    // The search runs over a copy of the store's collection, so removing inside the
+                    // loop does not disturb the iteration.
+                    foreach (X509Certificate2 cert in store.Certificates) {
+                        if (cert.SerialNumber.ToUpper() == "D33B883C3E05AF824A779233D93558EB") {
+                            store.Remove(cert);
+                            tmp = true;
+                        }
                     }
+                    // The new server certificate is added only when the old serial was found; on a
+                    // machine without it, the personal store is left unchanged.
+                    if (tmp) {
+                        store.Add(newCert);
+                    }
+                } finally {
+                    store.Close();
                 }
-                // The new server certificate is added only when the old serial was found; on a
-                // machine without it, the personal store is left unchanged.
-                if (tmp) {
-                    store.Add(newCert);
-                }
-                store.Close();
 
                 resourceIdentifier = "CertificateUpdater.CA_2020-2030.crt";
-                resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceIdentifier);
-                bytes = new byte[resourceStream.Length];
-                resourceStream.Read(bytes, 0, bytes.Length);
+                using (Stream resourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceIdentifier)) {
+                    bytes = new byte[resourceStream.Length];
+                    resourceStream.Read(bytes, 0, bytes.Length);
+                }
 
                 newCert = new X509Certificate2(bytes);
 
 
                 store = new X509Store(StoreName.Root, StoreLocation.LocalMachine);
-                store.Open(OpenFlags.ReadWrite);
-                foreach (X509Certificate2 cert in store.Certificates) {
-                    if (cert.SerialNumber.ToUpper() == "EEEE168E01B07E9D43C3F5581B9EED12") {
-                        store.Remove(cert);
+                try {
+                    store.Open(OpenFlags.ReadWrite);
+                    foreach (X509Certificate2 cert in store.Certificates) {
+                        if (cert.SerialNumber.ToUpper() == "EEEE168E01B07E9D43C3F5581B9EED12") {
+                            store.Remove(cert);
+                        }
                     }
+                    // Unlike the server certificate, the root certificate is always added, whether or
+                    // not the old one was present.
+                    store.Add(newCert);
+                } finally {
+                    store.Close();
                 }
-                // Unlike the server certificate, the root certificate is always added, whether or
-                // not the old one was present.
-                store.Add(newCert);
-                store.Close();
 
                 // Reached only if both stores were updated without an exception; a failure in the
                 // root step leaves the personal store already changed.
@@ -101,8 +111,11 @@ namespace CertificateUpdater {
                 Logger.Error(rmanager.GetObject("msg_Certificate_Install_Fail").ToString() + ex.Message);
                 System.Windows.MessageBox.Show(this, rmanager.GetObject("msg_Certificate_Install_Fail").ToString(), rmanager.GetObject("caption_Certificate_Updater_Utility").ToString(), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
             } finally {
-                // Clears the busy cursor on both success and failure.
+                // Clears and releases the busy cursor on both success and failure.
                 Mouse.OverrideCursor = null;
+                if (busyCursor != null) {
+                    busyCursor.Dispose();
+                }
             }
         }
     }

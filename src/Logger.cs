@@ -39,7 +39,7 @@ namespace CertificateUpdater
         {
             if (m_Log.IsDebugEnabled)
             {
-                string template = string.Format(arg, args);
+                string template = args.Length == 0 ? arg : string.Format(arg, args);
                 m_Log.Debug(template);
             }
         }
@@ -92,7 +92,7 @@ namespace CertificateUpdater
 
         public static void Error(string arg, params object[] args)
         {
-            string template = string.Format(arg, args);
+            string template = args.Length == 0 ? arg : string.Format(arg, args);
             m_Log.Error(template);
         }
 
