@@ -58,7 +58,7 @@ namespace CertificateUpdater {
                 // stays usable.
                 newCert = new X509Certificate2(bytes, pwd, X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
                 X509Store store = new X509Store(StoreName.My, StoreLocation.LocalMachine);
-                bool tmp = false;
+                bool oldCertFound = false;
                 try {
                     store.Open(OpenFlags.ReadWrite);
                     // The search runs over a copy of the store's collection, so removing inside the
@@ -66,12 +66,12 @@ namespace CertificateUpdater {
                     foreach (X509Certificate2 cert in store.Certificates) {
                         if (cert.SerialNumber.ToUpper() == "D33B883C3E05AF824A779233D93558EB") {
                             store.Remove(cert);
-                            tmp = true;
+                            oldCertFound = true;
                         }
                     }
                     // The new server certificate is added only when the old serial was found; on a
                     // machine without it, the personal store is left unchanged.
-                    if (tmp) {
+                    if (oldCertFound) {
                         store.Add(newCert);
                     }
                 } finally {
