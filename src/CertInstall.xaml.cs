@@ -41,7 +41,7 @@ namespace CertificateUpdater {
         private void btnUpdateCert_Click(object sender, RoutedEventArgs e) {
             Cursor busyCursor = null;
             try {
-                Mouse.OverrideCursor = busyCursor = new Cursor(AppDomain.CurrentDomain.BaseDirectory.ToString() + "Images\\aero_busy.ani");
+                Mouse.OverrideCursor = busyCursor = new Cursor(AppDomain.CurrentDomain.BaseDirectory + "Images\\aero_busy.ani");
                 string resourceIdentifier = "CertificateUpdater.4GSAServer_2020-2030.pfx";
                 string pwd = "<PFX_PASSWORD>";
 
